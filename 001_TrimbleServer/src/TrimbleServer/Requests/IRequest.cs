@@ -1,0 +1,9 @@
+using DalbeRia.Replies;
+
+namespace TrimbleServer.Requests
+{
+    public interface IRequest
+    {
+        Reply Run();
+    }
+}

@@ -1,0 +1,13 @@
+using ProtoBuf;
+
+namespace DalbeRia.StreamMessages
+{
+    [ProtoContract]
+    public class IdleAnglesMessage : StreamMessage
+    {
+        [ProtoMember(1)]
+        public double ha = 0;
+        [ProtoMember(2)]
+        public double va = 0;
+    }
+}

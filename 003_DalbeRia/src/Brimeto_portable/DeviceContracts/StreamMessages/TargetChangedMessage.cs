@@ -1,0 +1,10 @@
+using ProtoBuf;
+ 
+namespace DalbeRia.StreamMessages
+{
+    [ProtoContract]
+    public class TargetChangedMessage : StreamMessage
+    {
+      
+    }
+}

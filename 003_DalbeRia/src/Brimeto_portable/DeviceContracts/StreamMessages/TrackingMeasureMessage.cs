@@ -1,0 +1,16 @@
+using System;
+using ProtoBuf;
+
+namespace DalbeRia.StreamMessages
+{
+    [ProtoContract]
+    public class TrackingMeasureMessage : StreamMessage
+    {
+        [ProtoMember(1)]
+        public double ha = 0;
+        [ProtoMember(2)]
+        public double va = 0;
+        [ProtoMember(3)]
+        public Double? sd = null;
+    }
+}

@@ -1,0 +1,12 @@
+namespace DalbeRia.Replies
+{
+    using ProtoBuf;
+    using DalbeRia.Data;
+
+    [ProtoContract]
+    public class GetPowerSourceReply : Reply
+    {
+        [ProtoMember(1)]
+        public DalbeRia.Data.PowerSourceInfo power_source;
+    }
+}

@@ -1,0 +1,9 @@
+namespace DalbeRia.Replies
+{
+    using ProtoBuf;
+
+    [ProtoContract]
+    public class BeginCancelMeasureReply : Reply
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DalbeRia.Requests
+{
+    using ProtoBuf;
+
+    [ProtoContract]
+    public class BeginCancelMeasureRequest : DeviceRequest
+    {
+    }
+}

@@ -37,15 +37,15 @@ namespace TrimbleServer.Requests
                 {
                     dev.ConnectUSB();
                 }
-                else if(_data.ConnectionType == ConnectionType.BLUETOOTH)
+                else if(_data.ConnectionType == ConnectionType.Bluetooth)
                 {
                     dev.ConnectBluetooth(_data.port);
                 }
-                else if(_data.ConnectionType == ConnectionType.BLUETOOTH_RADIO)
+                else if(_data.ConnectionType == ConnectionType.BluetoothRadio)
                 {
                     dev.ConnectBluetoothRadio(_data.port, _data.channel, _data.network_id);
                 }
-                else if(_data.ConnectionType == ConnectionType.RADIO)
+                else if(_data.ConnectionType == ConnectionType.SingleRadio)
                 {
                     dev.ConnectRadio(_data.port, _data.channel, _data.network_id);
                 }

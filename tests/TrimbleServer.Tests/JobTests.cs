@@ -21,7 +21,7 @@ namespace TrimbleServer.Tests
         }
 
         [Fact]
-        public void StartLogsTheDataAddressAndKeepsServing_APortThatIsNoNumberEndsIt()
+        public async Task StartLogsTheDataAddressAndKeepsServing_APortThatIsNoNumberEndsIt()
         {
             string program = Path.Combine(AppContext.BaseDirectory, "TrimbleServer.dll");
             ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
@@ -42,9 +42,7 @@ namespace TrimbleServer.Tests
                 {
                     foreach (string expected in new[] { "Beginning server", "Binding to address tcp://*:" + port })
                     {
-                        Task<string> line = server.StandardOutput.ReadLineAsync();
-                        Assert.True(line.Wait(20000));
-                        Assert.Equal(expected, line.Result);
+                        Assert.Equal(expected, await server.StandardOutput.ReadLineAsync().WaitAsync(TimeSpan.FromSeconds(20)));
                     }
                     Assert.False(server.WaitForExit(500));
                 }

@@ -91,6 +91,7 @@ namespace Trimble.Ssi.Interfaces.RadioConfiguration
     public interface ISsiRadioConfiguration
     {
         IRadioConfiguration CreateRadioConfiguration(RadioMode mode);
+        void SetRadioConfiguration(IRadioConfiguration configuration);
     }
 }
 

@@ -342,9 +342,16 @@ namespace Trimble.Ssi
         }
 
         // *** Settings and fixed facts ***
+        // A new configuration that holds the current settings; only SetRadioConfiguration applies it.
         public IRadioConfiguration CreateRadioConfiguration(RadioMode mode)
         {
-            return _radio;
+            return new RadioSettings { Channel = _radio.Channel, NetworkId = _radio.NetworkId };
+        }
+
+        public void SetRadioConfiguration(IRadioConfiguration configuration)
+        {
+            _radio.Channel = configuration.Channel;
+            _radio.NetworkId = configuration.NetworkId;
         }
 
         public TiltObservation GetTilt()

@@ -108,6 +108,16 @@ namespace ZeroMQ
             return _data.ToArray();
         }
 
+        public long Length
+        {
+            get { return _data.Length; }
+        }
+
+        public long Position
+        {
+            get { return _data.Position; }
+        }
+
         // Reads the little-endian length that protobuf-net's PrefixStyle.Fixed32 writes.
         public int ReadInt32()
         {

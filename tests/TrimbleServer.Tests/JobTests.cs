@@ -99,10 +99,14 @@ namespace TrimbleServer.Tests
         [Fact]
         public void TargetsSetAreGivenBack_OnlyChangesOtherThanSetTargetTypeAreStreamed()
         {
-            _server.Send<SetTargetTypeReply>(new SetTargetTypeRequest { target_type_int = 9, prism_channel_id = 3, working_mode = 1 });
-            GetTargetTypeReply target = _server.Send<GetTargetTypeReply>(new GetTargetTypeRequest());
-            Assert.Equal(9, target.target_type_int);
-            Assert.Equal(3, target.prism_channel_id);
+            // MultiTrack, ActiveTrack, MiniPrism and MiniPrism360 carry an ID.
+            foreach (int type in new[] { 5, 7, 10, 9 })
+            {
+                _server.Send<SetTargetTypeReply>(new SetTargetTypeRequest { target_type_int = type, prism_channel_id = 3, working_mode = 1 });
+                GetTargetTypeReply target = _server.Send<GetTargetTypeReply>(new GetTargetTypeRequest());
+                Assert.Equal(type, target.target_type_int);
+                Assert.Equal(3, target.prism_channel_id);
+            }
             Assert.Contains("\"MiniPrismTarget\"", _server.Send<GetTargetTypesReply>(new GetTargetTypesRequest()).target_type_list);
             Assert.DoesNotContain(_server.Drain(300), message => message is TargetChangedMessage);
 
@@ -246,8 +250,14 @@ namespace TrimbleServer.Tests
         }
 
         [Fact]
-        public void ARequestForAnUnknownDeviceFails()
+        public void ARequestForAnUnknownDeviceFails_AMalformedFrameFailsAndTheServerGoesOn()
         {
+            // A negative length, a body that is no request, a frame shorter than its length field.
+            foreach (byte[] frame in new[] { new byte[] { 0xFF, 0xFF, 0xFF, 0xFF }, new byte[] { 1, 0, 0, 0, 0 }, new byte[] { 1, 0 } })
+            {
+                Assert.False(_server.Send(frame).Ok);
+            }
+
             Reply reply = _server.Send(new GetFaceRequest { DeviceID = 9999 });
             Assert.False(reply.Ok);
             Assert.Equal("Unknown device!", reply.ErrorMessage);

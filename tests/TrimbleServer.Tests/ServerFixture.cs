@@ -59,8 +59,13 @@ namespace TrimbleServer.Tests
             using (MemoryStream ms = new MemoryStream())
             {
                 Serializer.SerializeWithLengthPrefix(ms, request, PrefixStyle.Fixed32);
-                _requests.SendFrame(ms.ToArray());
+                return Send(ms.ToArray());
             }
+        }
+
+        public Reply Send(byte[] frame)
+        {
+            _requests.SendFrame(frame);
             using (MemoryStream ms = new MemoryStream(_requests.ReceiveFrameBytes()))
             {
                 return Serializer.DeserializeWithLengthPrefix<Reply>(ms, PrefixStyle.Fixed32);

@@ -99,33 +99,37 @@ namespace TrimbleServer
                     {
                         using (ZFrame f = socket.ReceiveFrame())
                         {
-                            // Read the length of the serialized protobuf message that's being sent
-                            int length = f.ReadInt32();
-
-                            // And read that many bytes.
-                            byte[] buffer = new byte[length];
-
-                            f.Read(buffer, 0, length);
-
-                            // Convert that buffer into a stream and deserialize it.
-                            using (MemoryStream ms = new MemoryStream(buffer))
+                            Reply reply = null;
+                            try
                             {
-                                DeviceRequest d = Serializer.Deserialize<DeviceRequest>(ms);
-                                LogMessage("Successfully received request " + d.GetType().Name);
-                                Reply reply = null;
-                                try
+                                // Read the length of the serialized protobuf message that's being sent
+                                int length = f.ReadInt32();
+                                if (length < 0 || length > f.Length - f.Position)
                                 {
+                                    throw new Exception("Invalid request length!");
+                                }
+
+                                // And read that many bytes.
+                                byte[] buffer = new byte[length];
+
+                                f.Read(buffer, 0, length);
+
+                                // Convert that buffer into a stream and deserialize it.
+                                using (MemoryStream ms = new MemoryStream(buffer))
+                                {
+                                    DeviceRequest d = Serializer.Deserialize<DeviceRequest>(ms);
+                                    LogMessage("Successfully received request " + d.GetType().Name);
                                     reply = HandleRequest(d);
                                 }
-                                catch (Exception ex)
-                                {
-                                    reply = Reply.Error(ex.Message);
-                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                reply = Reply.Error(ex.Message);
+                            }
 
-                                using (ZFrame frame = BuildReplyFrame(reply))
-                                {
-                                    socket.SendFrame(frame); 
-                                }
+                            using (ZFrame frame = BuildReplyFrame(reply))
+                            {
+                                socket.SendFrame(frame); 
                             }
                         }
                     }

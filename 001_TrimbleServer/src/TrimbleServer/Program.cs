@@ -18,7 +18,7 @@ namespace TrimbleServer
 
             // Get the port
             int data_port;
-            if (!int.TryParse(args[0], out data_port)) 
+            if (args.Length < 2 || !int.TryParse(args[0], out data_port)) 
             {
                 return;
             }

@@ -259,7 +259,7 @@ namespace Trimble12d
         private void PopulateStandardStreamingFields(StreamMessage msg)
         {
             var track = _sensor.GetInterface<ISsiTracking>();
-            msg.tracking_state = track.TrackingState.ToString();
+            if (track != null) msg.tracking_state = track.TrackingState.ToString();
 
             var targets = _sensor.GetInterface<ISsiTargets>();
             var target = targets.GetTarget();
@@ -925,6 +925,10 @@ namespace Trimble12d
 
                 HandleExceptions(e);
             }
+            finally
+            {
+                _is_setting_target = false;
+            }
         }
 
         private double? _sdev;
@@ -960,7 +964,8 @@ namespace Trimble12d
             var target_type = target.TargetType;
             target_type_int = (int)target_type;
 
-            if (target_type == TargetType.MiniPrismTarget)
+            if (target_type == TargetType.MiniPrismTarget || target_type == TargetType.MiniPrism360Target ||
+                target_type == TargetType.MultiTrackTarget || target_type == TargetType.ActiveTrackTarget)
             {
                 if (target is IPrismIdTarget)
                 {
@@ -1224,6 +1229,7 @@ namespace Trimble12d
                 var radconf = _sensor.GetInterface<ISsiRadioConfiguration>();
                 var radparam = radconf.CreateRadioConfiguration(RadioMode.Default);
                 radparam.Channel = channel;
+                radconf.SetRadioConfiguration(radparam);
             }
             catch (Exception e)
             {
@@ -1245,6 +1251,7 @@ namespace Trimble12d
                 var radconf = _sensor.GetInterface<ISsiRadioConfiguration>();
                 var radparam = radconf.CreateRadioConfiguration(RadioMode.Default);
                 radparam.NetworkId = networkid;
+                radconf.SetRadioConfiguration(radparam);
             }
             catch (Exception e)
             {
@@ -1761,13 +1768,13 @@ namespace Trimble12d
         // *** HANDLERS ***********************************************************************
         private void HandleCancelMeasure(IAsyncResult result)
         {
-            var msr = _sensor.GetInterface<ISsiMeasurement>();
-            msr.EndCancelMeasure(result);
             const double sd = 0.0;
             const double hz = 0.0;
             const double vert = 0.0;
             try
             {
+                var msr = _sensor.GetInterface<ISsiMeasurement>();
+                msr.EndCancelMeasure(result);
                 var msg = new MeasureMessage { ha = hz, va = vert, sd = sd };
                 PopulateStandardStreamingFields(msg);
                 msg.Ok = false;

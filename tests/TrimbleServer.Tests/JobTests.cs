@@ -99,7 +99,7 @@ namespace TrimbleServer.Tests
         [Fact]
         public void TargetsSetAreGivenBack_OnlyChangesOtherThanSetTargetTypeAreStreamed()
         {
-            // MultiTrack, ActiveTrack, MiniPrism and MiniPrism360 carry an ID.
+            // MultiTrack, ActiveTrack, MiniPrism360 and MiniPrism carry an ID.
             foreach (int type in new[] { 5, 7, 10, 9 })
             {
                 _server.Send<SetTargetTypeReply>(new SetTargetTypeRequest { target_type_int = type, prism_channel_id = 3, working_mode = 1 });

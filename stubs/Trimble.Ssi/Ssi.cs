@@ -1,5 +1,5 @@
 // Stand-in for Trimble's SDK (Trimble.Ssi) and its licensing, which no registry serves.
-// Written from the calls of 002_models: the exceptions, drivers, connections and licence server.
+// Written from the calls of Trimble12d: the exceptions, drivers, connections and licence server.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -66,7 +66,7 @@ namespace Trimble12d
             if (meas_type == MeasurementType.EDM_Automatic_Precise && _sdev != null)
             {
                 var prec_param = (IMeasurementParameterDistancePrecision)msr.CreateMeasurementParameter(MeasurementParameterType.DistancePrecision);
-                var sdev = Math.Min(_sdev.Value, prec_param.StandardDeviationMaxLimit); ;
+                var sdev = Math.Min(_sdev.Value, prec_param.StandardDeviationMaxLimit);
                 sdev = Math.Max(sdev, prec_param.StandardDeviationMinLimit);
                 prec_param.StandardDeviation = sdev;
                 param_list.Add(prec_param);
@@ -86,7 +86,7 @@ namespace Trimble12d
 
 
                 //get the distance if one has been measured
-                //if no measurement has been made then _ not set
+                //if no measurement has been made then sd not set
                 if (observation_container.HasObservation<IDistanceObservation>())
                 {
                     var dist_observation = observation_container.GetObservation<IDistanceObservation>();
@@ -207,7 +207,7 @@ namespace Trimble12d
                         {
                             var now = DateTime.Now;
                             var delt = now - _last_idle_angle;
-                            if (delt.TotalMilliseconds < STREAMING_HERTZ) return;
+                            if (delt.TotalMilliseconds < STREAMING_INTERVAL_MS) return;
                             _last_idle_angle = now;
                         }
                         var msg = new IdleAnglesMessage { ha = args.Angles.HorizontalAngle, va = args.Angles.VerticalAngle };
@@ -236,7 +236,7 @@ namespace Trimble12d
                     var vert = angle_observation.Angles.VerticalAngle;
 
                     //get the distance if one has been measured
-                    //if no measurement has been made then _ not set
+                    //if no measurement has been made then sd not set
                     if (observation_container.HasObservation<IDistanceObservation>())
                     {
                         var dist_observation = observation_container.GetObservation<IDistanceObservation>();
@@ -295,7 +295,7 @@ namespace Trimble12d
             if (MessageLogged != null) MessageLogged(msg, is_error);
         }
         #region Device Fields
-        private const int STREAMING_HERTZ = 100;
+        private const int STREAMING_INTERVAL_MS = 100;
 
         private static int _device_id = 0;
         private static object _lock_obj = new object();
@@ -377,7 +377,7 @@ namespace Trimble12d
             }
             else if (e is Trimble.Ssi.OperationCanceledException)
             {
-                msg = (e).Message;
+                msg = e.Message;
             }
             else if (e is OperationNotSupportedException)
             {
@@ -470,12 +470,12 @@ namespace Trimble12d
             if (e is ArgumentNullException)
             {
                 var tmp = (ArgumentNullException)e;
-                msg = (tmp).ParamName + " has a null value";
+                msg = tmp.ParamName + " has a null value";
             }
             else if (e is ArgumentException)
             {
                 var tmp = (ArgumentException)e;
-                msg = (tmp).ParamName + " has an invalid value";
+                msg = tmp.ParamName + " has an invalid value";
             }
             else
             {
@@ -741,10 +741,6 @@ namespace Trimble12d
         private void OnTargetChanged(object sender, TargetChangedEventArgs e)
         {
             if (_is_setting_target) return;
-            var targets = _sensor.GetInterface<ISsiTargets>();
-            var target = targets.GetTarget();
-            IPrismAdvancedTarget target2 = target as IPrismAdvancedTarget;
-             
             try
             {
              var msg= new TargetChangedMessage();
@@ -771,8 +767,6 @@ namespace Trimble12d
             {
                 var targets = _sensor.GetInterface<ISsiTargets>();
                 var target_type = (TargetType)target_type_int;
-                var supported_target_types = targets.ListSupportedTargetTypes();
-                var supported_target_types_list = supported_target_types.ToList();
 
                 if (!targets.IsSupported(target_type))
                 {
@@ -824,12 +818,6 @@ namespace Trimble12d
                 {
                     var trt = (IPrismAdvancedTarget)target;
                     trt.WorkingMode = (WorkingMode)working_mode;
-                    var modes = trt.ListSupportedWorkingModes();
-                    var modes_names = "";
-                    foreach (var mode in supported_target_types_list)
-                    {
-                        modes_names += "\"" + mode.ToString() + "\" ";
-                    }
                     var id = (IPrismIdTarget)target;
                     id.TargetId = prism_channel_id;
                     _is_setting_target = true;
@@ -854,12 +842,6 @@ namespace Trimble12d
                 {
                     var atrt = (IPrismAdvancedTarget)target;
                     atrt.WorkingMode = (WorkingMode)working_mode;
-                    var modes = atrt.ListSupportedWorkingModes();
-                    var modes_names = "";
-                    foreach (var mode in supported_target_types_list)
-                    {
-                        modes_names += "\"" + mode.ToString() + "\" ";
-                    }
                     var id = (IPrismIdTarget)target;
                     id.TargetId = prism_channel_id;
                     _is_setting_target = true;
@@ -884,12 +866,6 @@ namespace Trimble12d
                 {
                     var prism_mini = (IPrismAdvancedTarget)target;
                     prism_mini.WorkingMode = (WorkingMode)working_mode;
-                    var modes = prism_mini.ListSupportedWorkingModes();
-                    var modes_names = "";
-                    foreach (var mode in supported_target_types_list)
-                    {
-                        modes_names += "\"" + mode.ToString() + "\" ";
-                    }
                     var id = (IPrismIdTarget)target;
                     id.TargetId = prism_channel_id;
                     _is_setting_target = true;
@@ -902,12 +878,6 @@ namespace Trimble12d
                 {
                     var prism_mini = (IPrismAdvancedTarget)target;
                     prism_mini.WorkingMode = (WorkingMode)working_mode;
-                    var modes = prism_mini.ListSupportedWorkingModes();
-                    var modes_names = "";
-                    foreach (var mode in supported_target_types_list)
-                    {
-                        modes_names += "\"" + mode.ToString() + "\" ";
-                    }
                     var id = (IPrismIdTarget)target;
                     id.TargetId = prism_channel_id;
                     _is_setting_target = true;
@@ -960,7 +930,6 @@ namespace Trimble12d
 
             var targets = _sensor.GetInterface<ISsiTargets>();
             var target = targets.GetTarget();
-            var t = target.GetType();
             var target_type = target.TargetType;
             target_type_int = (int)target_type;
 
@@ -973,20 +942,6 @@ namespace Trimble12d
                     prism_channel_id = id.TargetId;
                 }
             }
-
-            var trt = target as ITrimbleMultiTrackTarget;
-            if (null != trt)
-            {
-            }
-
-            ITrimbleMultiTrackTarget trt2 = null;
-            if (target is ITrimbleMultiTrackTarget)
-            {
-                trt2 = (ITrimbleMultiTrackTarget)target;
-            }
-
-            var tt = target.ToString();
-            var x = target.GetType();
         }
 
         [CallableMethod(14)]
@@ -1023,8 +978,6 @@ namespace Trimble12d
             try
             {
                 var trk = _sensor.GetInterface<ISsiTracking>();
-                var supported_tracking_modes = trk.ListSupportedTrackingModes();
-                var supported_tracking_modes_list = supported_tracking_modes.ToList();
                 trk.StartTracking((TrackingMode)tracking_mode);
             }
             catch (Exception e)
@@ -1078,7 +1031,7 @@ namespace Trimble12d
                 {
                     var prec_param = (IMeasurementParameterDistancePrecision)
                         msr.CreateMeasurementParameter(MeasurementParameterType.DistancePrecision);
-                    var sdev = Math.Min(_sdev.Value, prec_param.StandardDeviationMaxLimit); ;
+                    var sdev = Math.Min(_sdev.Value, prec_param.StandardDeviationMaxLimit);
                     sdev = Math.Max(sdev, prec_param.StandardDeviationMinLimit);
                     prec_param.StandardDeviation = sdev;
                     param_list.Add(prec_param);
@@ -1177,7 +1130,7 @@ namespace Trimble12d
                 var turn = joy.CreateTurn(JoystickTurnType.PresetDirection);
                 if (turn is IJoystickTurnPresetDirection)
                 {
-                    var dir = ((IJoystickTurnPresetDirection)turn);
+                    var dir = (IJoystickTurnPresetDirection)turn;
 
                     var jspeed = dir.MaximumSpeed;
                     if (turn_type == "Left") dir.Preset = DirectionPreset.Left;
@@ -1802,7 +1755,7 @@ namespace Trimble12d
                 vert = angle_observation.Angles.VerticalAngle;
 
                 //get the distance if one has been measured
-                //if no measurement has been made then _ not set
+                //if no measurement has been made then sd not set
                 if (observation_container.HasObservation<IDistanceObservation>())
                 {
                     var dist_observation = observation_container.GetObservation<IDistanceObservation>();

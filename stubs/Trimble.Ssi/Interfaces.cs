@@ -197,7 +197,6 @@ namespace Trimble.Ssi.Interfaces.TotalStation
         event EventHandler<TrackingStateChangedEventArgs> TrackingStateChanged;
         event EventHandler<TrackingObservationsEventArgs> NewTrackingObservations;
         TrackingState TrackingState { get; }
-        IList<TrackingMode> ListSupportedTrackingModes();
         void StartTracking(TrackingMode mode);
         void StopTracking();
     }
@@ -336,7 +335,6 @@ namespace Trimble.Ssi.Interfaces.TotalStation.Targets
     {
         TargetState State { get; }
         WorkingMode WorkingMode { get; set; }
-        IList<WorkingMode> ListSupportedWorkingModes();
     }
 
     public interface IPrismIdTarget : ITarget

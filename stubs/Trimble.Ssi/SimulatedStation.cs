@@ -315,7 +315,7 @@ namespace Trimble.Ssi
             get { return _tracking_state; }
         }
 
-        public IList<TrackingMode> ListSupportedTrackingModes()
+        private IList<TrackingMode> ListSupportedTrackingModes()
         {
             return new[] { TrackingMode.Standard, TrackingMode.Fast };
         }
@@ -528,11 +528,6 @@ namespace Trimble.Ssi
         public TargetState State { get { return TargetState.Unlocked; } }
         public WorkingMode WorkingMode { get; set; }
         public int TargetId { get; set; }
-
-        public IList<WorkingMode> ListSupportedWorkingModes()
-        {
-            return Enum.GetValues<WorkingMode>();
-        }
     }
 
     internal class ActivePrismTarget : PrismTarget, ITrimble360Target, ITrimbleMultiTrackTarget, ITrimbleActiveTrack360Target

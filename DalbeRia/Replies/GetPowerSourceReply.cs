@@ -7,6 +7,6 @@ namespace DalbeRia.Replies
     public class GetPowerSourceReply : Reply
     {
         [ProtoMember(1)]
-        public DalbeRia.Data.PowerSourceInfo power_source;
+        public PowerSourceInfo power_source;
     }
 }

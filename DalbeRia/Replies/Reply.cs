@@ -10,17 +10,17 @@ namespace DalbeRia.Replies
         [ProtoMember(1)]
         public bool Ok { get; set; }
 
-        public static Replies.Reply Error(string message)
+        public static Reply Error(string message)
         {
-            DalbeRia.Replies.Reply reply = new DalbeRia.Replies.Reply();
+            Reply reply = new Reply();
             reply.Ok = false;
             reply.ErrorMessage = message;
             return reply;
         }
 
-        public static Replies.Reply OK()
+        public static Reply OK()
         {
-            DalbeRia.Replies.Reply reply = new DalbeRia.Replies.Reply();
+            Reply reply = new Reply();
             reply.Ok = true;
             return reply;
         }

@@ -13,17 +13,17 @@ namespace TrimbleServer.Requests
             
         }
 
-        public override DalbeRia.Replies.Reply Run()
+        public override Reply Run()
         {
             TrimbleDevice dev = null;
 
             try
             {
-                dev = Trimble12d.TrimbleDevice.CreateDevice(_data.DriverPath, _data.DriverName);
+                dev = TrimbleDevice.CreateDevice(_data.DriverPath, _data.DriverName);
 
                 if (null == dev)
                 {
-                    return new DalbeRia.Replies.ConnectToDeviceReply { Ok = false };
+                    return new ConnectToDeviceReply { Ok = false };
                 }
 
                 // Tell the log manager to listen for messages.
